@@ -51,7 +51,7 @@ namespace BosOperatorUpdater
                         localfile
                         );
 
-                    while (client.IsBusy) { /* Just wait */ }
+                    while (client.IsBusy) { Application.DoEvents(); /* Just wait: Mono completes the download on this thread */ }
                 }
                 catch
                 {

@@ -41,6 +41,7 @@ namespace BosOperatorUpdater
             ((FlowLayoutPanel)this.Parent).ScrollControlIntoView(this);
             panel1.BackgroundImage = global::BosOperatorUpdater.Properties.Resources.arrow_up;
             line.Hide();
+            _listviewStatus = true;
         }
 
         public void Close()
@@ -48,6 +49,7 @@ namespace BosOperatorUpdater
             this.Size = new System.Drawing.Size(this.Width, 29);
             panel1.BackgroundImage = global::BosOperatorUpdater.Properties.Resources.arrow;
             line.Show();
+            _listviewStatus = false;
         }
 
         public bool IsOpen()
@@ -61,8 +63,6 @@ namespace BosOperatorUpdater
                 Close();
             else
                 Open();
-
-            _listviewStatus = !_listviewStatus;
         }
 
         private int GetLenFromListView()

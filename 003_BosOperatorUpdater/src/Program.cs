@@ -160,12 +160,6 @@ namespace BosOperatorUpdater
             string ret = "";
             // optional, may be 'x86', 'amd64' or null
 
-            // its a wow64
-            if (archW6432 != null && archW6432 != "" && archW6432.Contains("64"))
-            {
-                ret = "x64";
-            }
-
             //its a x86
             if (arch.Contains ("86"))
                 ret = "x86";
@@ -173,6 +167,12 @@ namespace BosOperatorUpdater
             //its a amd64
             if (arch.Contains ("64"))
                 ret = "x64";
+
+            // its a wow64
+            if (archW6432 != null && archW6432 != "" && archW6432.Contains("64"))
+            {
+                ret = "x64";
+            }
 
             _logger.DebugFormat("Return Value: {0}", ret);
 
