@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+// The tests share the default web proxy and the forms' message loop, so they run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// The test's own web server: set as the default web proxy, it receives every request that the
+    /// code under test sends, whatever host the code names, and answers through Answer.
+    /// </summary>
+    public sealed class FakeWeb : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly IWebProxy _oldProxy = WebRequest.DefaultWebProxy;
+        public readonly List<string> Requests = new List<string>();
+        public Func<HttpListenerRequest, string, Tuple<int, string>> Answer;
+
+        public FakeWeb(Func<HttpListenerRequest, string, Tuple<int, string>> answer)
+        {
+            Answer = answer;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _listener.Prefixes.Add("http://*:" + port + "/");
+            _listener.Start();
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        private void Serve()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext c;
+                try { c = _listener.GetContext(); } catch { return; }
+                string body = new System.IO.StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                lock (Requests) Requests.Add(c.Request.HttpMethod + " " + c.Request.RawUrl + " " + body);
+                Tuple<int, string> a = Answer(c.Request, body);
+                byte[] bytes = Encoding.UTF8.GetBytes(a.Item2);
+                c.Response.StatusCode = a.Item1;
+                c.Response.ContentLength64 = bytes.Length;
+                c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                c.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            WebRequest.DefaultWebProxy = _oldProxy;
+            _listener.Close();
+        }
+    }
+
+    public static class UI
+    {
+        /// <summary>Runs the message loop until the condition holds or the time is up.</summary>
+        public static bool Pump(Func<bool> until, int ms = 10000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (!until() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return until();
+        }
+
+        /// <summary>
+        /// Answers every message box that opens while it lives with the given result and keeps
+        /// its text.
+        /// </summary>
+        public static IDisposable Dialogs(List<string> texts, DialogResult answer = DialogResult.OK)
+        {
+            // Takes up the quit message that an earlier Application.Exit left, which would end
+            // the next dialog at once.
+            Application.DoEvents();
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+                    if (f.GetType().Name == "MessageBoxForm" && f.Visible)
+                    {
+                        texts.Add(Field<string>(f, "msgbox_text"));
+                        f.DialogResult = answer;
+                    }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            var t = o as Type ?? o.GetType();
+            var flags = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
+            return t.GetMethod(name, flags).Invoke(o is Type ? null : o, args);
+        }
+    }
+}
