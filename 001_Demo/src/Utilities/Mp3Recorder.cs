@@ -82,7 +82,7 @@ namespace Utilities
                     {
                         WindowStyle = ProcessWindowStyle.Hidden,
                         CreateNoWindow = true,
-                        FileName = "\"" + process + "\"",
+                        FileName = process,
                         Arguments = param
                     }
                 };
