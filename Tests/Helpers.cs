@@ -76,10 +76,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Answers every message box that opens while it lives with the given result and keeps
-        /// its text.
+        /// Answers every dialog that opens while it lives with the given result and keeps it;
+        /// MessageText reads a message box.
         /// </summary>
-        public static IDisposable Dialogs(List<string> texts, DialogResult answer = DialogResult.OK)
+        public static IDisposable Dialogs(List<Form> shown, DialogResult answer = DialogResult.OK)
         {
             // Takes up the quit message that an earlier Application.Exit left, which would end
             // the next dialog at once.
@@ -88,14 +88,19 @@ namespace Tests
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
-                    if (f.GetType().Name == "MessageBoxForm" && f.Visible)
+                    if (f.Modal && f.Visible)
                     {
-                        texts.Add(Field<string>(f, "msgbox_text"));
+                        shown.Add(f);
                         f.DialogResult = answer;
                     }
             };
             timer.Start();
             return timer;
+        }
+
+        public static string MessageText(Form messageBox)
+        {
+            return Field<string>(messageBox, "msgbox_text");
         }
 
         public static T Field<T>(object o, string name)

@@ -53,11 +53,11 @@ namespace Tests
 
             // The test host's folder holds no RadioOperator.exe.
             Program.quiet = false;
-            var texts = new List<string>();
-            using (UI.Dialogs(texts))
+            var shown = new List<Form>();
+            using (UI.Dialogs(shown))
             using (var frm = new MainFrm())
                 frm.Show();
-            Assert.Equal(new[] { "RadioOperator.exe wurde nicht gefunden." }, texts);
+            Assert.Equal(new[] { "RadioOperator.exe wurde nicht gefunden." }, shown.Select(UI.MessageText));
         }
 
         [Fact]
@@ -107,15 +107,15 @@ namespace Tests
         {
             Program.download_url = "http://updates.example/download/setup.exe";
             Program.signature = "c2ln";
-            var texts = new List<string>();
+            var shown = new List<Form>();
             using (var web = UpdateServer())
-            using (UI.Dialogs(texts))
+            using (UI.Dialogs(shown))
             using (var frm = ShowMainFrm("7.6.0"))
             {
                 UI.Call(frm, "button_download_Click", null, EventArgs.Empty);
-                Assert.True(UI.Pump(() => texts.Count > 0));
+                Assert.True(UI.Pump(() => shown.Count > 0));
                 Assert.Equal(100, UI.Field<ProgressBar>(frm, "progressBar1").Value);
-                Assert.Equal(new[] { "Überprüfung fehlgeschlagen" }, texts);
+                Assert.Equal(new[] { "Überprüfung fehlgeschlagen" }, shown.Select(UI.MessageText));
                 Assert.Contains("GET http://updates.example/download/setup.exe", web.Requests.Single());
             }
             Assert.Contains("Attempting to kill RadioOperator", File.ReadAllText(Path.Combine(Globals.GetUserDataPath(), "update.log")));
@@ -124,10 +124,10 @@ namespace Tests
         [Fact]
         public void DoubleClickOnIdAsksBeforeOpeningTheBugTracker()
         {
-            var texts = new List<string>();
-            using (UI.Dialogs(texts, DialogResult.No))
+            var shown = new List<Form>();
+            using (UI.Dialogs(shown, DialogResult.No))
                 UI.Call(new CollapsControl(), "OpenMantis", "#12");
-            Assert.StartsWith("Soll ##12 im BugTrackingSystem angezeigt werden?", texts.Single());
+            Assert.StartsWith("Soll ##12 im BugTrackingSystem angezeigt werden?", UI.MessageText(shown.Single()));
         }
 
         [Fact]
