@@ -88,8 +88,8 @@ namespace Utilities
                     code = ((HttpWebResponse)response).StatusCode;
 
                 // Parse Response Body
-                reader = new StreamReader(response.GetResponseStream());
-                return reader.ReadToEnd().Trim();
+                using (reader = new StreamReader(response.GetResponseStream()))
+                    return reader.ReadToEnd().Trim();
             }
             catch (WebException wex)
             {
@@ -98,8 +98,8 @@ namespace Utilities
                 if (wex.Response != null)
                 {
                     code = ((HttpWebResponse)wex.Response).StatusCode;
-                    StreamReader sr = new StreamReader(wex.Response.GetResponseStream());
-                    return sr.ReadToEnd().Trim();
+                    using (StreamReader sr = new StreamReader(wex.Response.GetResponseStream()))
+                        return sr.ReadToEnd().Trim();
                 }
             }
 

@@ -86,6 +86,8 @@ namespace Utilities
             }
             catch (Exception e)
             {
+                // Frees the connection of a refused request.
+                (e as WebException)?.Response?.Close();
                 returncode = e.Message;
                 return false;
             }
