@@ -65,8 +65,16 @@ namespace Prowl
             request.ContentLength = bytes.Length;
             using (Stream s = request.GetRequestStream())
                 s.Write(bytes, 0, bytes.Length);
-            using (request.GetResponse())
+            try
             {
+                request.GetResponse().Close();
+            }
+            catch (WebException ex)
+            {
+                // Frees the connection of the error answer before the caller gets the exception.
+                if (ex.Response != null)
+                    ex.Response.Close();
+                throw;
             }
         }
     }

@@ -1,6 +1,7 @@
-// Stand-in for the outside servers that the programs call (the update server updates.example):
-// not the real services. A small HTTP server on a loopback port; the programs reach it through
-// http_proxy, which puts the whole URL into the request line, so it answers by host and path.
+// Stand-in for the outside servers that the programs call (the update server updates.example,
+// the gateways in Gateways.cs, a mail server in SmtpServer.cs): not the real services. A small
+// HTTP server on a loopback port; the programs reach it through http_proxy, which puts the whole
+// URL into the request line, so it answers by host and path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,10 +54,12 @@ namespace Servers
 
     static class Program
     {
-        /// <summary>The options -http=PORT and -changes=FILE, each with its default.</summary>
+        /// <summary>The options -http=PORT, -smtp=PORT, -mails=DIR and -changes=FILE, each with its default.</summary>
         public static Dictionary<string, string> Options = new Dictionary<string, string>
         {
             { "-http", "8080" },
+            { "-smtp", "2525" },
+            { "-mails", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mails") },
             { "-changes", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "changes.xml") }
         };
 
@@ -64,6 +67,7 @@ namespace Servers
         {
             foreach (string arg in args)
                 Options[arg.Split('=')[0]] = arg.Substring(arg.IndexOf('=') + 1);
+            SmtpServer.Start(int.Parse(Options["-smtp"]), Options["-mails"]);
             int port = int.Parse(Options["-http"]);
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
@@ -82,7 +86,7 @@ namespace Servers
                 case "updates.example":
                     return UpdateServer.Answer(req);
             }
-            return new Response(404, "Unbekannter Host " + req.Url.Host);
+            return Gateways.Answer(req);
         }
 
         static void Serve(TcpClient client)
@@ -96,8 +100,8 @@ namespace Servers
                     Response res = Answer(req);
                     Console.WriteLine("{0} {1} -> {2}", req.Method, req.Url, res.Status);
                     var head = new StringBuilder();
-                    head.AppendFormat("HTTP/1.1 {0} {1}\r\n", res.Status, res.Status < 400 ? "OK" : "Error");
-                    head.AppendFormat("Content-Type: {0}\r\nContent-Length: {1}\r\nConnection: close\r\n", res.ContentType, res.Body.Length);
+                    head.AppendFormat("HTTP/1.1 {0} {1}\r\n", res.Status, (HttpStatusCode)res.Status);
+                    head.AppendFormat("Content-Type: {0}\r\nContent-Length: {1}\r\nConnection: close\r\nProxy-Connection: close\r\n", res.ContentType, res.Body.Length);
                     foreach (string h in res.Headers)
                         head.Append(h + "\r\n");
                     byte[] h1 = Encoding.ASCII.GetBytes(head + "\r\n");
