@@ -44,10 +44,12 @@ namespace Tests
                 HttpListenerContext c;
                 try { c = _listener.GetContext(); } catch { return; }
                 string body = new System.IO.StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                lock (Requests) Requests.Add(c.Request.HttpMethod + " " + c.Request.RawUrl + " " + body);
+                lock (Requests) Requests.Add((c.Request.HttpMethod + " " + c.Request.RawUrl + " " + body + " " + c.Request.Headers["Authorization"]).Trim());
                 Tuple<int, string> a = Answer(c.Request, body);
                 byte[] bytes = Encoding.UTF8.GetBytes(a.Item2);
                 c.Response.StatusCode = a.Item1;
+                if (a.Item1 == 401)
+                    c.Response.AddHeader("WWW-Authenticate", "Basic realm=\"Test\"");
                 c.Response.ContentLength64 = bytes.Length;
                 c.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 c.Response.Close();
@@ -58,6 +60,70 @@ namespace Tests
         {
             WebRequest.DefaultWebProxy = _oldProxy;
             _listener.Close();
+        }
+    }
+
+    /// <summary>
+    /// The test's own mail server on a loopback port: takes every command, AUTH LOGIN included,
+    /// and keeps each mail's envelope and text.
+    /// </summary>
+    public sealed class FakeSmtp : IDisposable
+    {
+        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        public readonly List<string> Mails = new List<string>();
+        public int Port { get { return ((IPEndPoint)_listener.LocalEndpoint).Port; } }
+
+        public FakeSmtp()
+        {
+            _listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        private void Serve()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try { client = _listener.AcceptTcpClient(); } catch { return; }
+                using (client)
+                using (var r = new System.IO.StreamReader(client.GetStream()))
+                using (var w = new System.IO.StreamWriter(client.GetStream()) { NewLine = "\r\n", AutoFlush = true })
+                {
+                    var mail = new StringBuilder();
+                    w.WriteLine("220 test");
+                    for (string line = r.ReadLine(); line != null && !line.StartsWith("QUIT"); line = r.ReadLine())
+                    {
+                        mail.AppendLine(line);
+                        if (line.StartsWith("EHLO"))
+                            w.WriteLine("250-test\r\n250 AUTH LOGIN");
+                        else if (line.StartsWith("AUTH LOGIN"))
+                        {
+                            w.WriteLine("334 VXNlcm5hbWU6");
+                            mail.AppendLine(r.ReadLine());
+                            w.WriteLine("334 UGFzc3dvcmQ6");
+                            mail.AppendLine(r.ReadLine());
+                            w.WriteLine("235 OK");
+                        }
+                        else if (line == "DATA")
+                        {
+                            w.WriteLine("354 go");
+                            for (line = r.ReadLine(); line != "."; line = r.ReadLine())
+                                mail.AppendLine(line);
+                            lock (Mails) Mails.Add(mail.ToString());
+                            mail.Clear();
+                            w.WriteLine("250 OK");
+                        }
+                        else
+                            w.WriteLine("250 OK");
+                    }
+                    w.WriteLine("221 Bye");
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            _listener.Stop();
         }
     }
 
