@@ -1,0 +1,96 @@
+namespace VehicleButton
+{
+	partial class FmsDetails
+	{
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.IContainer components = null;
+		private System.Windows.Forms.ListView listView1;
+		private System.Windows.Forms.ColumnHeader Feld;
+		private System.Windows.Forms.ColumnHeader Wert;
+		private System.Windows.Forms.Button btnClose;
+		
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+		
+		#region Windows Form Designer generated code
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.listView1 = new System.Windows.Forms.ListView();
+			this.Feld = new System.Windows.Forms.ColumnHeader();
+			this.Wert = new System.Windows.Forms.ColumnHeader();
+			this.btnClose = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			// 
+			// listView1
+			// 
+			this.listView1.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+			this.Feld,
+			this.Wert});
+			this.listView1.FullRowSelect = true;
+			this.listView1.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
+			this.listView1.Location = new System.Drawing.Point(12, 12);
+			this.listView1.Name = "listView1";
+			this.listView1.Size = new System.Drawing.Size(300, 160);
+			this.listView1.TabIndex = 0;
+			this.listView1.UseCompatibleStateImageBehavior = false;
+			this.listView1.View = System.Windows.Forms.View.Details;
+			// 
+			// Feld
+			// 
+			this.Feld.Text = "Feld";
+			this.Feld.Width = 100;
+			// 
+			// Wert
+			// 
+			this.Wert.Text = "Wert";
+			this.Wert.Width = 180;
+			// 
+			// btnClose
+			// 
+			this.btnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.btnClose.Location = new System.Drawing.Point(237, 178);
+			this.btnClose.Name = "btnClose";
+			this.btnClose.Size = new System.Drawing.Size(75, 23);
+			this.btnClose.TabIndex = 1;
+			this.btnClose.Text = "&OK";
+			this.btnClose.UseVisualStyleBackColor = true;
+			// 
+			// FmsDetails
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.CancelButton = this.btnClose;
+			this.ClientSize = new System.Drawing.Size(324, 211);
+			this.Controls.Add(this.btnClose);
+			this.Controls.Add(this.listView1);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "FmsDetails";
+			this.ShowIcon = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.Text = "Fahrzeugdetails";
+			this.ResumeLayout(false);
+		}
+		
+		#endregion
+	}
+}
