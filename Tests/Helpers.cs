@@ -142,10 +142,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Answers every dialog that opens while it lives with the given result and keeps it;
-        /// MessageText reads a message box.
+        /// Answers every dialog that opens while it lives with the given result, after the
+        /// action before, and keeps it; MessageText reads a message box.
         /// </summary>
-        public static IDisposable Dialogs(List<Form> shown, DialogResult answer = DialogResult.OK)
+        public static IDisposable Dialogs(List<Form> shown, DialogResult answer = DialogResult.OK, Action<Form> before = null)
         {
             // Takes up the quit message that an earlier Application.Exit left, which would end
             // the next dialog at once.
@@ -157,6 +157,8 @@ namespace Tests
                     if (f.Modal && f.Visible)
                     {
                         shown.Add(f);
+                        if (before != null)
+                            before(f);
                         f.DialogResult = answer;
                     }
             };
