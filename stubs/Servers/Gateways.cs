@@ -82,7 +82,6 @@ namespace Servers
             if (Get(f, "text") == "") return "305";
             if (!Known("sms77", "user", Get(f, "u"), "password", Get(f, "p"))) return "900";
             if (!IsNumber(Get(f, "to"))) return "202";
-            if (Get(f, "text").Length > 1555) return "401";
             return "100";
         }
 
@@ -90,8 +89,6 @@ namespace Servers
         {
             if (!Known("smstrade", "key", Get(f, "key"))) return "50";
             if (!IsNumber(Get(f, "to"))) return "10";
-            string from = Get(f, "from");
-            if (f.ContainsKey("from") && !Regex.IsMatch(from, @"^([0-9]{1,16}|[A-Za-z0-9 ]{1,11})$")) return "20";
             if (Get(f, "message") == "") return "30";
             if (!new[] { "basic", "economy", "gold", "direct" }.Contains(Get(f, "route"))) return "40";
             return "100";
