@@ -75,6 +75,7 @@ namespace Tests
         [Theory]
         [InlineData("sms77", "305", "Variable text nicht gesetzt")]
         [InlineData("smsTrade", "50", "Identifikation fehlgeschlagen Parameter: key (Gateway Key überprüfen)")]
+        [InlineData("smsTrade", "100", "SMS wurde angenommen und versendet")]
         [InlineData("Fittcom", "ERR 30", "Empfängernummer ist ungültig (z.B. 004901711234567)")]
         [InlineData("Fittcom", "OK<br>", "SMS erfolgreich versendet")]
         public void SmsTurnsTheGatewaysCodeIntoItsText(string provider, string answer, string text)

@@ -291,8 +291,9 @@ namespace Utilities
                     }
                     else if (isTradeProvider)
                     {
-                        foreach (var c in CODES_TRADE)
-                            res = res.Replace(c.Key, c.Value);
+                        // The trimmed reply is looked up whole; a reply that is no code stays as it came.
+                        if (CODES_TRADE.ContainsKey(res.Trim()))
+                            res = CODES_TRADE[res.Trim()];
                     }
                     else if (isFittcomProvider)
                     {
