@@ -190,6 +190,16 @@ namespace Tests
             Assert.False(Perform(2, 18, null, new ClassLibrary1.Ruling.ActionSettings.Alarmtool()));
         }
 
+        [Fact]
+        public void ConfigureLogWritesIntoDataLogInTheApplicationDataFolder()
+        {
+            Log.ConfigureLog();
+            string line = "Fehler " + Guid.NewGuid();
+            log4net.LogManager.GetLogger(typeof(DemoTests)).Error(line);
+            ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.RemoveAppender("File").Close();
+            Assert.Contains(line, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "RadioOperator", "data.log")));
+        }
+
         [Theory]
         [InlineData("Tag", "2026-12-14 12:00", "08:00", "16:00", true)]
         [InlineData("Tag", "2026-12-14 17:00", "08:00", "16:00", false)]

@@ -25,8 +25,8 @@ namespace Utilities
             FileAppender appender = new FileAppender();
             appender.Name = "File";
             appender.AppendToFile = true;
-            // log4net expands ${APPDATA} from the environment when the appender is activated.
-            appender.File = @"${APPDATA}/RadioOperator/data.log";
+            // The user's application data folder (Windows: %APPDATA%; Mono: ~/.config).
+            appender.File = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), @"RadioOperator/data.log");
             appender.Layout = new PatternLayout("%date{dd-MM-yyyy HH:mm:ss,fff} %5level [%2thread] %message (%logger{1}:%line)%n");
             appender.Threshold = Level.All;
             appender.ActivateOptions();
