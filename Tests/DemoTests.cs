@@ -197,7 +197,7 @@ namespace Tests
             string line = "Fehler " + Guid.NewGuid();
             log4net.LogManager.GetLogger(typeof(DemoTests)).Error(line);
             ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.RemoveAppender("File").Close();
-            Assert.Contains(line, File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "RadioOperator", "data.log")));
+            Assert.Contains(line, File.ReadAllText(Path.Combine(BosOperatorUpdater.Globals.GetUserDataPath(), "data.log")));
         }
 
         [Theory]
