@@ -152,6 +152,8 @@ namespace BosOperatorUpdater
             // Displays the transfer progress.
             double bytesIn = double.Parse(e.BytesReceived.ToString());
             double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+            if (totalBytes < 0)
+                return; // Unknown size (no content length): no percentage
             double percentage = Math.Round(bytesIn / totalBytes * 100);
             progressBar1.Value = (int)percentage;
             label_status.Text = String.Format("Lade Update herunter... ({0}%)", percentage);
@@ -172,18 +174,15 @@ namespace BosOperatorUpdater
                 _logger.Debug("Sig valid");
                 label_status.Text = "Überprüfung erfolgreich.";
 
-                string setupPath = "%TEMP%\\RadioOperator-setup.exe";
+                string setupPath = temp_path;
 
                 _logger.DebugFormat("Setup Path: {0}", setupPath);
 
-                string cmd = String.Format(
-                    "/c \"{0}\" /SILENT",
-                    setupPath
-                    );
+                string cmd = "/SILENT";
 
                 _logger.DebugFormat("Call: {0}", cmd);
 
-                ProcessStartInfo info = new ProcessStartInfo("cmd.exe", cmd);
+                ProcessStartInfo info = new ProcessStartInfo(setupPath, cmd);
                 Process.Start(info);
             }
             else
