@@ -50,8 +50,9 @@ namespace BosOperatorUpdater
                     return null;
                 }
 
-                StreamReader sr = new StreamReader(resp.GetResponseStream());
-                return sr.ReadToEnd().Trim();
+                using (resp)
+                using (StreamReader sr = new StreamReader(resp.GetResponseStream()))
+                    return sr.ReadToEnd().Trim();
             }
             catch (WebException ex)
             {
