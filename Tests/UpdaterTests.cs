@@ -128,6 +128,29 @@ namespace Tests
             using (UI.Dialogs(shown, DialogResult.No))
                 UI.Call(new CollapsControl(), "OpenMantis", "#12");
             Assert.StartsWith("Soll ##12 im BugTrackingSystem angezeigt werden?", UI.MessageText(shown.Single()));
+
+            // Yes, with no browser in the registry (Mono has none): the shell opens the address,
+            // and a failure is shown.
+            shown.Clear();
+            using (UI.Dialogs(shown, DialogResult.Yes))
+                UI.Call(new CollapsControl(), "OpenMantis", "#12");
+            Assert.StartsWith("Soll ##12", UI.MessageText(shown.First()));
+
+            // A double-click on the selected row's ID asks; beside the last column it asks nothing.
+            shown.Clear();
+            using (UI.Dialogs(shown, DialogResult.No))
+            using (var frm = new Form())
+            {
+                var control = new CollapsControl();
+                frm.Controls.Add(control);
+                frm.Show();
+                control.AddItemToList("Fehler", "#12", ItemTyp.Bug);
+                var list = UI.Field<ListView>(control, "listView1");
+                list.Items[0].Selected = true;
+                foreach (int x in new[] { list.Columns[0].Width + 10, list.Width - 4 })
+                    UI.Call(control, "listView1_MouseDoubleClick", list, new MouseEventArgs(MouseButtons.Left, 2, x, list.Items[0].Bounds.Top + 2, 0));
+            }
+            Assert.StartsWith("Soll ##12", UI.MessageText(shown.Single()));
         }
 
         [Fact]

@@ -108,7 +108,10 @@ namespace BosOperatorUpdater
 
                 try
                 {
-                    Process.Start(browser_path, uri);
+                    if (browser_path != null)
+                        Process.Start(browser_path, uri);
+                    else
+                        Process.Start(uri);
                 }
                 catch(Exception ex)
                 {
@@ -120,10 +123,12 @@ namespace BosOperatorUpdater
         private static string GetDefaultBrowserPath()
         {
                string key = @"htmlfile\shell\open\command";
-               Microsoft.Win32.RegistryKey registryKey =  Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key, false); 
-               // get default browser  
-               string result = ((string)registryKey.GetValue(null, null)).Split('"')[1];  
-               return result;
+               using (Microsoft.Win32.RegistryKey registryKey =  Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(key, false))
+               {
+                   // get default browser; null without the key or a quoted path: the shell opens the address
+                   string[] result = registryKey == null ? new string[0] : ((string)registryKey.GetValue(null, "")).Split('"');
+                   return result.Length > 1 ? result[1] : null;
+               }
         }
 
         private void listView1_MouseDoubleClick(object sender, MouseEventArgs e)
@@ -134,9 +139,9 @@ namespace BosOperatorUpdater
                 {
                     ListViewHitTestInfo info = listView1.HitTest(e.Location);
 
-                    int index = info.Item.SubItems.IndexOf(info.SubItem); 
+                    int index = info.SubItem == null ? -1 : info.Item.SubItems.IndexOf(info.SubItem); 
 
-                    string text = info.Item.SubItems[index].Text;
+                    string text = index == 1 ? info.Item.SubItems[index].Text : "";
 
                     if (text != "" && index == 1)
                     {
