@@ -100,6 +100,14 @@ namespace Tests
                 Assert.True(versions[1].IsOpen());
                 Assert.True(UI.Field<Label>(versions[1], "lblNoItems").Visible);
             }
+
+            // A failed download is said as such, and no changelog fetched before is shown.
+            var shown = new List<Form>();
+            using (new FakeWeb((req, body) => Tuple.Create(404, "")))
+            using (UI.Dialogs(shown))
+            using (var frm = new ChangelogFrm())
+                frm.Show();
+            Assert.Equal(new[] { "Fehler beim Herunterladen der Changelog" }, shown.Select(UI.MessageText));
         }
 
         [Fact]

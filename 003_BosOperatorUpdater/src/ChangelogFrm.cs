@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using System.ComponentModel;
 
 using System.Net;
 using System.IO;
@@ -46,12 +47,18 @@ namespace BosOperatorUpdater
                 try
                 {
                     WebClient client = new WebClient();
+                    AsyncCompletedEventArgs completed = null;
+                    client.DownloadFileCompleted += (s, e) => completed = e;
                     client.DownloadFileAsync(
                         new Uri("http://updates.example/download/changes.xml"),
                         localfile
                         );
 
-                    while (client.IsBusy) { Application.DoEvents(); /* Just wait: Mono completes the download on this thread */ }
+                    while (completed == null) { Application.DoEvents(); /* Just wait: the end of the download is told on this thread */ }
+
+                    client.Dispose();
+                    if (completed.Error != null)
+                        throw completed.Error;
                 }
                 catch
                 {
@@ -60,7 +67,7 @@ namespace BosOperatorUpdater
                 }
             }
 
-            if (File.Exists(localfile))
+            if (ret && File.Exists(localfile))
             {
                 try
                 {
