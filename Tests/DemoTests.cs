@@ -214,13 +214,23 @@ namespace Tests
         [InlineData("Jahr", "2027-12-15 12:00", "08:00", "16:00", true)]
         [InlineData("Jahr", "2026-11-15 12:00", "08:00", "16:00", false)]
         [InlineData("Tage", "2026-12-14 12:00", "08:00", "16:00", false)]
-        public void ProbeScheduleMatches(string intervall, string now, string from, string to, bool expected)
+        // Every second week, month or year, and the last day of the month (ZTag 99).
+        [InlineData("Woche", "2026-12-14 12:00", "08:00", "16:00", true, 2)]
+        [InlineData("Woche", "2026-12-21 12:00", "08:00", "16:00", false, 2)]
+        [InlineData("Monat", "2026-12-15 12:00", "08:00", "16:00", false, 2)]
+        [InlineData("Monat", "2027-01-15 12:00", "08:00", "16:00", true, 2)]
+        [InlineData("Jahr", "2026-12-15 12:00", "08:00", "16:00", true, 2)]
+        [InlineData("Jahr", "2027-12-15 12:00", "08:00", "16:00", false, 2)]
+        [InlineData("Monat", "2026-11-30 12:00", "08:00", "16:00", true, 1, 99)]
+        [InlineData("Monat", "2026-12-30 12:00", "08:00", "16:00", false, 1, 99)]
+        public void ProbeScheduleMatches(string intervall, string now, string from, string to, bool expected, int wert = 1, short tag = 15)
         {
             var schedule = new ProbeSchedule
             {
                 ZIntervall = intervall,
+                ZIntervallwert = wert,
                 ZWochentage = new List<int> { (int)DayOfWeek.Monday, (int)DayOfWeek.Wednesday },
-                ZTag = 15,
+                ZTag = tag,
                 ZMonat = 12,
                 ZUhrzeitFrom = DateTime.Parse("1900-01-01 " + from),
                 ZUhrzeitTo = DateTime.Parse("1900-01-01 " + to)
@@ -263,8 +273,10 @@ namespace Tests
             Assert.Equal("Probealarm  (alle 2 Woche von 18:00 Uhr bis 19:30)", make().ZeitplanKomplettInfo);
 
             var other = make();
-            other.ZWochentage = new List<int> { 3 };
             Assert.True(make().Equals(other));
+            other.ZWochentage = new List<int> { 3 };
+            Assert.False(make().Equals(other));
+            other = make();
             other.ZTag = 1;
             Assert.False(make().Equals(other));
             Assert.False(make().Equals("Probealarm"));

@@ -21,8 +21,7 @@ namespace Demo
         private DateTime _zUhrzeitTo = new DateTime(1900, 1, 1, 0, 1, 0);
 
         /// <summary>
-        /// Holds DayOfWeek numbers (Sunday = 0) for Matches, but TextualIntervall indexes a table
-        /// where 7 is "So" and 0 is empty.
+        /// Holds DayOfWeek numbers (Sunday = 0); TextualIntervall also reads 7 as "So".
         /// </summary>
         public List<int> ZWochentage { get; set; }
 
@@ -63,8 +62,8 @@ namespace Demo
         public DateTime ZUhrzeitTo { get => _zUhrzeitTo; set => _zUhrzeitTo = value; }
 
         /// <summary>
-        /// Only the day and time window are checked; ZIntervallwert is ignored, so "every 2 weeks"
-        /// matches every week.
+        /// Checks the day, the time window and ZIntervallwert: "every 2 weeks" matches every second
+        /// week, counted from 1 January 1900 (see IsIntervalDue).
         /// </summary>
         public bool Matches(DateTime now)
         {
@@ -75,26 +74,36 @@ namespace Demo
             if (ZIntervall == "Woche")
             {
                 // Throws if ZWochentage is null.
-                if (ZWochentage.Contains((int)now.DayOfWeek))
+                if (ZWochentage.Contains((int)now.DayOfWeek) && IsIntervalDue((now.Date - new DateTime(1900, 1, 1)).Days / 7))
                     return IsTimeOfDayBetween(now, ZUhrzeitFrom.TimeOfDay, ZUhrzeitTo.TimeOfDay);
                 return false;
             }
 
             if (ZIntervall == "Monat")
             {
-                // Compares the day of month literally, so ZTag 99 never matches here.
-                if (now.Day == ZTag)
+                // ZTag 99 is the last day of the month.
+                if ((now.Day == ZTag || (ZTag == 99 && now.Day == DateTime.DaysInMonth(now.Year, now.Month)))
+                    && IsIntervalDue((now.Year - 1900) * 12 + now.Month - 1))
                     return IsTimeOfDayBetween(now, ZUhrzeitFrom.TimeOfDay, ZUhrzeitTo.TimeOfDay);
                 return false;
             }
             if (ZIntervall == "Jahr")
             {
-                if (now.Day == ZTag && now.Month == ZMonat)
+                if (now.Day == ZTag && now.Month == ZMonat && IsIntervalDue(now.Year - 1900))
                     return IsTimeOfDayBetween(now, ZUhrzeitFrom.TimeOfDay, ZUhrzeitTo.TimeOfDay);
                 return false;
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Whether the week, month or year with this number, counted from 1 January 1900 (a
+        /// Monday), is one of every ZIntervallwert; a value below 2 means every one.
+        /// </summary>
+        private bool IsIntervalDue(int period)
+        {
+            return _zIntervallwert < 2 || period % _zIntervallwert == 0;
         }
 
         /// <summary>
@@ -146,7 +155,7 @@ namespace Demo
                 {
                     if (ZWochentage == null || ZWochentage.Count == 0)
                         return "";
-                    string[] weekdays = { "", "Mo", "Di", "Mi", "Do", "Fr", "Sa", "So" };
+                    string[] weekdays = { "So", "Mo", "Di", "Mi", "Do", "Fr", "Sa", "So" };
                     string tage = "";
 
                     //mit Komma trennen außer letztes Element
@@ -230,8 +239,8 @@ namespace Demo
         }
 
         /// <summary>
-        /// Compares everything except ZWochentage, and GetHashCode is not overridden, so equal
-        /// objects may hash differently.
+        /// Compares every setting, ZWochentage included (null as none); GetHashCode is not
+        /// overridden, so equal objects may hash differently.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -244,7 +253,8 @@ namespace Demo
 
             if (this.ZID == item.ZID && this.ZIntervall == item.ZIntervall
                 && this.ZIntervallwert == item.ZIntervallwert && this.ZUhrzeitFrom == item.ZUhrzeitFrom
-                && this.ZUhrzeitTo == item.ZUhrzeitTo && this.ZName == item.ZName && this.ZMonat == item.ZMonat && this.ZTag == item.ZTag)
+                && this.ZUhrzeitTo == item.ZUhrzeitTo && this.ZName == item.ZName && this.ZMonat == item.ZMonat && this.ZTag == item.ZTag
+                && (this.ZWochentage ?? new List<int>()).SequenceEqual(item.ZWochentage ?? new List<int>()))
                 return true;
             return false;
         }
