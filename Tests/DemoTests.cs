@@ -170,7 +170,7 @@ namespace Tests
             string dir = Path.GetDirectoryName(Temp("x"));
             Assert.Equal(0, RunApart("3", "0", dir).Item1);
             Assert.True(UI.Pump(() => Directory.GetFiles(dir).Length > 0, 10000));
-            Assert.Matches(@"^61234567\(LF 20\)_\{Datum\}_\{Uhrzeit\}-\d+\.mp3$", Path.GetFileName(Directory.GetFiles(dir).Single()));
+            Assert.Matches(@"^61234567\(LF 20\)__-\d+\.mp3$", Path.GetFileName(Directory.GetFiles(dir).Single()));
 
             string returncode;
             Assert.False(Perform(3, 0, out returncode));

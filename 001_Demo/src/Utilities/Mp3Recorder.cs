@@ -51,7 +51,7 @@ namespace Utilities
             // The current millisecond (0–999) is added to tell apart recordings made in the same
             // second. It is not unique.
             file = bareFile + "-" + DateTime.Now.Millisecond + ".mp3";
-            foreach (string shuttle in new string[] { "{Kennung}", "{Folge}", "{RIC}", "{Sub-RIC}" })
+            foreach (string shuttle in new string[] { "{Kennung}", "{Folge}", "{RIC}", "{Sub-RIC}", "{Bezeichnung}", "{Datum}", "{Uhrzeit}" })
                 file = file.Replace(shuttle, "");
 
             // Protect against ':'
@@ -88,6 +88,7 @@ namespace Utilities
                 };
                 // No wait: true only means the process started, not that it recorded.
                 p.Start();
+                p.Dispose();
             }
             catch (System.Exception exc)
             {
