@@ -107,6 +107,11 @@ namespace Tests
                 smtp.Dispose();
                 Assert.False(Perform(1, mail, out returncode));
                 Assert.NotEqual("", returncode);
+
+                // A sender that is no address: nothing is sent, and the error comes back.
+                mail.From = "Alarm FFW";
+                Assert.False(Perform(1, mail, out returncode));
+                Assert.NotEqual("", returncode);
             }
         }
 

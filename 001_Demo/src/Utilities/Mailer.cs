@@ -14,10 +14,11 @@ namespace Utilities
         private SmtpClient _smtpClient;
         private MailMessage _message;
         private List<string> _revievers = new List<string>();
+        private string _error;
 
         /// <summary>
-        /// Any failure while building the message or client is only logged, leaving the Mailer half
-        /// set up, and Send may then throw.
+        /// A failure while building the message or client is logged and kept; Send then returns
+        /// false with it.
         /// </summary>
         public Mailer(Mail m)
         {
@@ -62,6 +63,7 @@ namespace Utilities
             {
                 logger.Error(ex.Message);
                 logger.Debug(ex.StackTrace);
+                _error = ex.Message;
             }
         }
 
@@ -72,6 +74,11 @@ namespace Utilities
         public bool Send(Dictionary<string, string> wildCards, out string resp)
         {
             resp = "";
+            if (_error != null)
+            {
+                resp = _error;
+                return false;
+            }
             foreach (string to in _revievers)
             {
                 // clear previous users
