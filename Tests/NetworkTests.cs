@@ -198,6 +198,9 @@ namespace Tests
                 Assert.False(Perform(20, new Cityruf { Message = "x", To = new List<string> { "222", "444" } }, out returncode));
                 Assert.Equal("Fehler: Nummer unbekannt", returncode);
                 Assert.Equal(3, web.Requests.Count);
+
+                Assert.True(Perform(20, new Cityruf { Message = "Öl & Gas", To = new List<string> { "+49555" } }, out returncode));
+                Assert.Contains("number=%2b49555&service=1&class=4&language=de&action=SendMessage&message=%d6l+%26+Gas&remLentext=72", web.Requests[3]);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Web;
 
 namespace Utilities
 {
@@ -52,7 +53,8 @@ namespace Utilities
 
                 // remLentext reports the characters left of an 80-character limit; a 50-character
                 // message gives 30, a longer one a negative count.
-                string body = String.Format("number={0}&service=1&class=4&language=de&action=SendMessage&message={1}&remLentext={2}", reciever, this._message.Replace(" ", "+"), (80 - this._message.Length).ToString());
+                // Number and text are URL-encoded (ISO-8859-1, as for the SMS gateways).
+                string body = String.Format("number={0}&service=1&class=4&language=de&action=SendMessage&message={1}&remLentext={2}", HttpUtility.UrlEncode(reciever), HttpUtility.UrlEncode(this._message, System.Text.Encoding.GetEncoding("ISO-8859-1")), (80 - this._message.Length).ToString());
 
                 HttpStatusCode status = HttpStatusCode.Unused;
                 resp = Http.HttpPost("http://inetgateway.emessage.de/cgi-bin/funkruf2.cgi", body, out status);
