@@ -257,8 +257,7 @@ namespace Demo
                             return true;
 
                         case (int) Plugin.RebootPc:
-                            Reboot.DoReboot();
-                            return true;
+                            return Reboot.DoReboot();
 
                         case (int) Plugin.WakeOnLan:
                             var wol = new WOL(ActionLine);
