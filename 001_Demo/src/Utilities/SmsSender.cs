@@ -150,28 +150,28 @@ namespace Utilities
                 // gateway when a name contains more than one key.
                 if (sms.provider.Contains("77"))
                     _reqLines.Add(string.Format("http://gateway.sms77.de/?u={0}&p={1}&to={2}&text={3}&type={4}&no_reload={5}",
-                        sms.username, sms.password, nr, "{text}", sms.type, sms.noReload ? "1" : "0"));
+                        HttpUtility.UrlEncode(sms.username), HttpUtility.UrlEncode(sms.password), nr, "{text}", sms.type, sms.noReload ? "1" : "0"));
                 else if (sms.provider.Contains("Trade"))
                 {
                     // The from parameter is added only when a sender is set; otherwise the
                     // gateway's default sender is used.
                     if (sms.Sender != null && sms.Sender != "")
                         _reqLines.Add(string.Format("http://gateway.smstrade.de/?key={0}&to={1}&message={2}&route={3}&concat=1&from={4}&charset=UTF-8", 
-                            sms.key, nr, "{text}", sms.type, sms.Sender));
+                            HttpUtility.UrlEncode(sms.key), nr, "{text}", sms.type, HttpUtility.UrlEncode(sms.Sender)));
                     
                     else
                         _reqLines.Add(string.Format("http://gateway.smstrade.de/?key={0}&to={1}&message={2}&route={3}&concat=1&charset=UTF-8",
-                            sms.key, nr, "{text}", sms.type));
+                            HttpUtility.UrlEncode(sms.key), nr, "{text}", sms.type));
                 }
                 else if (_sms.provider.Contains("Fittcom"))
                     _reqLines.Add(string.Format("http://www.fittcom.de/cgi/smssend.pl?appid=2&id={0}&pw={1}&dnr={2}&snr={3}&msg={4}&msglength={5}&msgtype={6}",
-                        sms.username, sms.password, nr, sms.Sender, "{text}", "{len}", sms.type));
+                        HttpUtility.UrlEncode(sms.username), HttpUtility.UrlEncode(sms.password), nr, HttpUtility.UrlEncode(sms.Sender), "{text}", "{len}", sms.type));
                 else if (_sms.provider.Contains("Gruppenversand"))
                     _reqLines.Add(string.Format("https://api.gruppenversand.de/?provider={0}&id={1}&pw={2}&gruppe={3}&text={4}",
-                        sms.subprovider, sms.username, sms.password, nr, "{text}"));
+                        sms.subprovider, HttpUtility.UrlEncode(sms.username), HttpUtility.UrlEncode(sms.password), nr, "{text}"));
                 else if (_sms.provider.Contains("Any-sms"))
                     _reqLines.Add(string.Format("https://www.any-sms.biz/gateway/send_sms.php?id={0}&pass={1}&text={2}&nummer={3}&gateway={4}&absender={5}&flash={6}&notify={7}&long=1",
-                        sms.username, sms.password, "{text}", nr, sms.subprovider, sms.from, sms.flash ? "1" : "0", sms.notify ? "1" : "0"));
+                        HttpUtility.UrlEncode(sms.username), HttpUtility.UrlEncode(sms.password), "{text}", nr, sms.subprovider, HttpUtility.UrlEncode(sms.from), sms.flash ? "1" : "0", sms.notify ? "1" : "0"));
             }
         }
 
