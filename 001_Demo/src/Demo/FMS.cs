@@ -35,8 +35,8 @@ namespace Demo
 					|| Kennung.Substring(0, 2) == "73"
 					|| Kennung.Substring(0, 2) == "7D")
 				{
-					// With exactly 4 characters Substring(2, 3) runs past the end and throws.
-					ortsKenner = Kennung.Substring(2, 3);
+					// With exactly 4 characters only 2 are left.
+					ortsKenner = Kennung.Substring(2, System.Math.Min(3, Kennung.Length - 2));
 				}
 				else
 				{

@@ -16,6 +16,7 @@ namespace Utilities
             foreach (Process pr in procs)
             {
                 pr.Kill();
+                System.Array.ForEach(procs, p => p.Dispose());
                 return true;
             }
             return false;

@@ -56,7 +56,7 @@ namespace Utilities
 
             ProcessStartInfo startInfo = new ProcessStartInfo();
 
-            startInfo.CreateNoWindow = true;
+            startInfo.CreateNoWindow = _hidden;
             startInfo.UseShellExecute = false;
             startInfo.FileName = program;
             startInfo.Arguments = param;

@@ -38,6 +38,7 @@ namespace Utilities
 			{
 				// Audio File analysieren
 				WaveStream s = new WaveStream(this.FileName);
+				m_AudioStream = s;
 				if (s.Length <= 0)
 					throw new Exception("Invalid WAV file");
 				m_Format = s.Format;
@@ -45,7 +46,6 @@ namespace Utilities
 				if ((m_Format.wFormatTag != 1) && (m_Format.wFormatTag != 3))
 					// WAVE_FORMAT_PCM = 0x0001, WAVE_FORMAT_IEEE_FLOAT = 0x0003 
 					throw new Exception("Olny PCM files are supported");
-				m_AudioStream = s;
 			}
 			catch(Exception ex)
 			{

@@ -37,6 +37,7 @@ namespace Utilities
                 macBytes.CopyTo(packet, i * 6);
 
             client.Send(packet, packet.Length);
+            client.Close();
 
             return true;
         }
