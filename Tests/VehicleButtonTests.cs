@@ -26,7 +26,7 @@ namespace Tests
                 "<configuration><Fahrzeug><Square>{0}</Square><DoNotShowLst>{1}</DoNotShowLst><BoxArt>{2}</BoxArt><BlinkField>false</BlinkField></Fahrzeug>" +
                 "<Sprechwunsch><DelAfterSek>{3}</DelAfterSek><DelAfterSekValue>{4}</DelAfterSekValue><DelAfterQuittung>{5}</DelAfterQuittung><DelAfterAnotherStatus>{6}</DelAfterAnotherStatus></Sprechwunsch></configuration>",
                 square, noLst, boxArt, delAfterSek, seconds, delAfterQuittung, delAfterAnother));
-            var fms = new FMS { Kennung = kennung, Bezeichnung = "LF 20", Ortsname = "Musterstadt", Typ = "Florian 1", Kennwort = "LF", Info = "Allrad" };
+            var fms = new FMS { Kennung = kennung, Bezeichnung = "LF 20", Ortsname = "Musterstadt", Typ = "LF", Kennwort = "Florian 1", Info = "Allrad" };
             return new ExtendedButton(fms.Bezeichnung, fms.Ortsname, "01.01.26 08:00:00", "08:00:00") { Fms = fms, KennungUnique = kennung, Size = new Size(220, 52) };
         }
 
@@ -182,10 +182,13 @@ namespace Tests
         {
             var tile = Tile();
             Assert.Equal("", tile.GetLstStatus());
+            Assert.Equal(2, tile.GetFrzStatus());
             tile.SetStatus("4", 0);
             tile.SetStatus("6", 1);
             Assert.Equal(4, tile.GetFrzStatus());
             Assert.Equal("L", tile.GetLstStatus());
+            tile.SetStatus("A", 0);
+            Assert.Equal(10, tile.GetFrzStatus());
 
             tile.SetStatusTime("12:34:56");
             Assert.Equal("12:34:56", tile.Label4);

@@ -196,10 +196,10 @@ namespace VehicleButton
 			List<string> l2 = new List<string>();
 			l2.Add(Fms.Kennung);
 			l2.Add(Fms.Bezeichnung);
-			l2.Add(Fms.Typ);
+			l2.Add(Fms.Kennwort);
 			l2.Add(Fms.Ortsname);
 			l2.Add(Fms.GetOrtsKenner());
-			l2.Add(Fms.Kennwort);
+			l2.Add(Fms.Typ);
 			l2.Add(Fms.Info);
 			
 			FmsDetails frmDetails = new FmsDetails(l1, l2);
@@ -242,6 +242,8 @@ namespace VehicleButton
 					OuterMenu.MenuItems.RemoveAt(2);
 				}
 			}
+			
+			Invalidate();
 		}
 		
 		private void menustatu_Click(object sender, EventArgs e)
@@ -584,12 +586,12 @@ namespace VehicleButton
 		
 		public int GetFrzStatus()
 		{
-			if (innerButton != null)
+			if (innerButton != null && innerButton.Text != "")
 			{
-				// The lamp text is read as decimal, while SetStatus parses it as hex.
-				return System.Convert.ToInt32(innerButton.Text);
+				// The lamp text is hex, as SetStatus parses it.
+				return System.Int32.Parse(innerButton.Text, System.Globalization.NumberStyles.HexNumber);
 			}
-			// 2 stands for "keine Verbindung".
+			// 2 stands for "keine Verbindung", also while no status has come yet.
 			return 2; // keine Verbindung
 		}
 		
