@@ -164,8 +164,8 @@ namespace Demo
                             SMS sms = (SMS) Settings;
                             if (sms != null)
                             {
-                                var SmsSender = new SmsSender(sms);
-                                return SmsSender.Send(test, WildCardDict, out returncode);
+                                var smsSender = new SmsSender(sms);
+                                return smsSender.Send(test, WildCardDict, out returncode);
                             }
                             
                             return false;

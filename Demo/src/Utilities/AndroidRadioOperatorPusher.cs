@@ -297,8 +297,8 @@ namespace Utilities
                 string body = String.Format("format=json&source={0}&title={1}&message={2}", k, HttpUtility.UrlEncode(title), HttpUtility.UrlEncode(text));
                 try
                 {
-                    HttpStatusCode status2 = HttpStatusCode.Unused;
-                    string response = Http.HttpPost(BACKEND, body, out status2);
+                    HttpStatusCode status = HttpStatusCode.Unused;
+                    string response = Http.HttpPost(BACKEND, body, out status);
 
                     if (response == null)
                     {

@@ -29,11 +29,11 @@ namespace Utilities
             }
 
             this._message = c.Message;
-            this._revievers = c.To;
+            this._receivers = c.To;
         }
 
         private string _message;
-        private List<string> _revievers = new List<string>();
+        private List<string> _receivers = new List<string>();
 
         /// <summary>
         /// Stops at the first receiver that fails; resp then holds the failure text and later
@@ -43,7 +43,7 @@ namespace Utilities
         {
             resp = "";
 
-            foreach (string reciever in this._revievers)
+            foreach (string receiver in this._receivers)
             {
                 // Replacement writes back into the field, so placeholders are gone after the first
                 // receiver and after the first call.
@@ -54,7 +54,7 @@ namespace Utilities
                 // remLentext reports the characters left of an 80-character limit; a 50-character
                 // message gives 30, a longer one a negative count.
                 // Number and text are URL-encoded (ISO-8859-1, as for the SMS gateways).
-                string body = String.Format("number={0}&service=1&class=4&language=de&action=SendMessage&message={1}&remLentext={2}", HttpUtility.UrlEncode(reciever), HttpUtility.UrlEncode(this._message, System.Text.Encoding.GetEncoding("ISO-8859-1")), (80 - this._message.Length).ToString());
+                string body = String.Format("number={0}&service=1&class=4&language=de&action=SendMessage&message={1}&remLentext={2}", HttpUtility.UrlEncode(receiver), HttpUtility.UrlEncode(this._message, System.Text.Encoding.GetEncoding("ISO-8859-1")), (80 - this._message.Length).ToString());
 
                 HttpStatusCode status = HttpStatusCode.Unused;
                 resp = Http.HttpPost("http://inetgateway.emessage.de/cgi-bin/funkruf2.cgi", body, out status);

@@ -54,9 +54,9 @@ namespace Utilities
 
             // Encoding.Default is the system ANSI code page, so the file content depends on the
             // machine's locale.
-            using (TextWriter x = new StreamWriter(this._settings.File, append, Encoding.Default))
+            using (TextWriter writer = new StreamWriter(this._settings.File, append, Encoding.Default))
             {
-                x.WriteLine(content);
+                writer.WriteLine(content);
             }
 
             return true;

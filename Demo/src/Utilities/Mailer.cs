@@ -13,7 +13,7 @@ namespace Utilities
         private readonly ILog logger;
         private SmtpClient _smtpClient;
         private MailMessage _message;
-        private List<string> _revievers = new List<string>();
+        private List<string> _receivers = new List<string>();
         private string _error;
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace Utilities
             try
             {
                 _message.From = new MailAddress(m.From);
-                _revievers.AddRange(m.To);
+                _receivers.AddRange(m.To);
                 _message.Subject = m.Subject;
                 _message.Body = m.Content;
                 _message.BodyEncoding = Encoding.UTF8;
@@ -79,7 +79,7 @@ namespace Utilities
                 resp = _error;
                 return false;
             }
-            foreach (string to in _revievers)
+            foreach (string to in _receivers)
             {
                 // clear previous users
                 _message.To.Clear();

@@ -51,8 +51,8 @@ namespace Utilities
             // The current millisecond (0–999) is added to tell apart recordings made in the same
             // second. It is not unique.
             file = bareFile + "-" + DateTime.Now.Millisecond + ".mp3";
-            foreach (string shuttle in new string[] { "{Kennung}", "{Folge}", "{RIC}", "{Sub-RIC}", "{Bezeichnung}", "{Datum}", "{Uhrzeit}" })
-                file = file.Replace(shuttle, "");
+            foreach (string placeholder in new string[] { "{Kennung}", "{Folge}", "{RIC}", "{Sub-RIC}", "{Bezeichnung}", "{Datum}", "{Uhrzeit}" })
+                file = file.Replace(placeholder, "");
 
             // Protect against ':'
             file = file.Replace(':', '-');
