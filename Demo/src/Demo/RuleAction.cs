@@ -214,12 +214,7 @@ namespace Demo
                             var skype = new SkypeProxy();
                             if (skype.Conect())
                             {
-                                bool callPhony = true;
-                                string cmd = "";
-                                if (callPhony)
-                                    cmd = "#abc CALL " + ActionLine;
-
-                                skype.Command(cmd);
+                                skype.Command("#abc CALL " + ActionLine);
                             }
                             else
                             {

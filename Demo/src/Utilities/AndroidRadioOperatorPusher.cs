@@ -225,7 +225,7 @@ namespace Utilities
                 if (jsonResponse != null)
                 {
                     var ignoredSourceKeys = (object[])((Dictionary<string, object>)jsonResponse)[key];
-                    var keys = ignoredSourceKeys.Cast<object>().Select(x => x.ToString()).ToArray();
+                    var keys = ignoredSourceKeys.Select(x => x.ToString()).ToArray();
                     result = string.Join(",", keys);
                 }
             }

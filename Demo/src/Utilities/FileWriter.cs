@@ -47,14 +47,9 @@ namespace Utilities
 
             // Without Append the file is overwritten on every call, so it holds only the latest
             // line.
-            bool append = false;
-
-            if (this._settings.Append)
-                append = true;
-
             // Encoding.Default is the system ANSI code page, so the file content depends on the
             // machine's locale.
-            using (TextWriter writer = new StreamWriter(this._settings.File, append, Encoding.Default))
+            using (TextWriter writer = new StreamWriter(this._settings.File, this._settings.Append, Encoding.Default))
             {
                 writer.WriteLine(content);
             }

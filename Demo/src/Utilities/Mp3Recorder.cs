@@ -46,11 +46,10 @@ namespace Utilities
             if (wildCards != null && wildCards.Count > 0)
                 foreach (KeyValuePair<string, string> kvp in wildCards)
                     file = file.Replace(kvp.Key, kvp.Value);
-            string bareFile = file;
 
             // The current millisecond (0–999) is added to tell apart recordings made in the same
             // second. It is not unique.
-            file = bareFile + "-" + DateTime.Now.Millisecond + ".mp3";
+            file += "-" + DateTime.Now.Millisecond + ".mp3";
             foreach (string placeholder in new string[] { "{Kennung}", "{Folge}", "{RIC}", "{Sub-RIC}", "{Bezeichnung}", "{Datum}", "{Uhrzeit}" })
                 file = file.Replace(placeholder, "");
 

@@ -91,7 +91,7 @@ namespace Utilities
                     if (this._prowl.ProxySettings.Active && this._prowl.ProxySettings.Port > 0)
                     {
                         // The true argument bypasses the proxy for local addresses.
-                        proxyObject = new WebProxy(@String.Format("http://{0}:{1}", this._prowl.ProxySettings.Url, this._prowl.ProxySettings.Port.ToString()), true);
+                        proxyObject = new WebProxy(String.Format("http://{0}:{1}", this._prowl.ProxySettings.Url, this._prowl.ProxySettings.Port.ToString()), true);
 
                         // Now Create a New Credential Object and pass the User Id and Password for Proxy Server
                         NetworkCredential cd = new NetworkCredential(this._prowl.ProxySettings.User, this._prowl.ProxySettings.Pass);

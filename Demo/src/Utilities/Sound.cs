@@ -43,7 +43,7 @@ namespace Utilities
 					throw new Exception("Invalid WAV file");
 				m_Format = s.Format;
 				// Only format tags 1 (PCM) and 3 (IEEE float) are accepted.
-				if ((m_Format.wFormatTag != 1) && (m_Format.wFormatTag != 3))
+				if (((WaveFormats)m_Format.wFormatTag != WaveFormats.Pcm) && ((WaveFormats)m_Format.wFormatTag != WaveFormats.Float))
 					// WAVE_FORMAT_PCM = 0x0001, WAVE_FORMAT_IEEE_FLOAT = 0x0003 
 					throw new Exception("Olny PCM files are supported");
 			}
