@@ -152,10 +152,10 @@ namespace VehicleButton
 
 			InnerMenu = new ContextMenu();
 
-			MenuItem menu_zielLK;
-			menu_zielLK = new MenuItem("Status ändern");
-			menu_zielLK.Click += new System.EventHandler(menustatu_Click);
-			InnerMenu.MenuItems.Add(menu_zielLK);
+			MenuItem menu_status;
+			menu_status = new MenuItem("Status ändern");
+			menu_status.Click += new System.EventHandler(menustatus_Click);
+			InnerMenu.MenuItems.Add(menu_status);
 			
 			_timerSprechwunsch.Enabled = false;
 			_timerSprechwunsch.Interval = 500; // Puls des Blinkens
@@ -246,7 +246,7 @@ namespace VehicleButton
 			Invalidate();
 		}
 		
-		private void menustatu_Click(object sender, EventArgs e)
+		private void menustatus_Click(object sender, EventArgs e)
 		{
 			ChangeStatusDialog dlg = new ChangeStatusDialog(this.Label1, innerButton.Text);
 			DialogResult res = dlg.ShowDialog();
@@ -273,7 +273,7 @@ namespace VehicleButton
 		/// "5" always counts as a speech request. "9" counts only when the second character of the
 		/// Kennung is "3" or "D", so for "9" the Kennung must have at least two characters.
 		/// </summary>
-		private bool IsSpreachwunsch(string p)
+		private bool IsSprechwunsch(string p)
 		{
 			bool result = false;
 			if (p == "5")
@@ -313,7 +313,7 @@ namespace VehicleButton
 			{
 				if (direction == 0)
 				{
-					if (IsSpreachwunsch(p) || p == "15") return;
+					if (IsSprechwunsch(p) || p == "15") return;
 				}
 			}
 			
@@ -335,12 +335,12 @@ namespace VehicleButton
 			
 			
 			// spechwuntsch
-			if (direction == 0 && IsSpreachwunsch(p))
+			if (direction == 0 && IsSprechwunsch(p))
 			{
 				sprechwunsch = true;
 				_lastWasSprechwunsch = true;
 				_timerSprechwunsch.Enabled = true;
-				bool condition1 = true;
+				bool addDeleteItem = true;
 				
 				// The delete item is expected at index 2, after the two fixed items. This check
 				// keeps a repeated request from adding a second copy.
@@ -348,11 +348,11 @@ namespace VehicleButton
 				{
 					if (OuterMenu.MenuItems[2].Text == "Sprechwunsch löschen")
 					{
-						condition1 = false;
+						addDeleteItem = false;
 					}
 				}
 				
-				if (condition1)
+				if (addDeleteItem)
 				{
 					OuterMenu.MenuItems.Add(new MenuItem("Sprechwunsch löschen", new EventHandler(menu_sprechwunschDel)));
 				}
@@ -362,10 +362,10 @@ namespace VehicleButton
 				{
 					// The value is in seconds; 90 gives a 90000 ms timer. A value of 0 or less
 					// leaves the request until it is cleared some other way.
-					int x = xconfig.Settings["Sprechwunsch"]["DelAfterSekValue"].intValue;
-					if (x > 0)
+					int seconds = xconfig.Settings["Sprechwunsch"]["DelAfterSekValue"].intValue;
+					if (seconds > 0)
 					{
-						_timerSprechwunschKiller.Interval = x * 1000;
+						_timerSprechwunschKiller.Interval = seconds * 1000;
 						_timerSprechwunschKiller.Enabled = true;
 					}
 				}
@@ -556,7 +556,7 @@ namespace VehicleButton
 				{
 					// spechwunsch darf nciht löschen
 					if (!((direction == 1 && p == "15")
-					    || (IsSpreachwunsch(p))))
+					    || (IsSprechwunsch(p))))
 					{
 						kill = true;
 					}
@@ -814,7 +814,6 @@ namespace VehicleButton
 				
 				
 				bool _gradient = false;
-				Pen pen = new Pen(this.InnerButton.BackColor);
 				
 				if (!_gradient)
 				{
