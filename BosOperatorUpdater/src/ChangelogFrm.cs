@@ -75,8 +75,6 @@ namespace BosOperatorUpdater
                     doc.XmlResolver = null;
                     doc.Load(localfile);
 
-                    XmlElement root = doc.DocumentElement;
-
                     XmlNodeList versionNodes = doc.GetElementsByTagName("version");
                     
                     foreach(XmlNode mnode in versionNodes)
@@ -91,14 +89,14 @@ namespace BosOperatorUpdater
 
                         foreach (XmlNode node in mnode)
                         {
-                            string tiket = node.Attributes["id"].Value;
+                            string ticket = node.Attributes["id"].Value;
                             string desc = node.InnerText;
                             ItemTyp type = ItemTyp.Bug;
                             
                             if (node.Name == "task")
                                 type = ItemTyp.Task;
 
-                            ccontrol.AddItemToList(desc, tiket, type);
+                            ccontrol.AddItemToList(desc, ticket, type);
                         }
                     }
                 }

@@ -100,9 +100,9 @@ namespace BosOperatorUpdater
 
             if (d == DialogResult.Yes)
             {
-                string tiket = text.Replace("#", "").PadLeft(8, '0');
+                string ticket = text.Replace("#", "").PadLeft(8, '0');
 
-                string uri = string.Format("http://bugtracker.example/view.php?id={0}", tiket);
+                string uri = string.Format("http://bugtracker.example/view.php?id={0}", ticket);
 
                 string browser_path = GetDefaultBrowserPath();
 

@@ -61,8 +61,8 @@ namespace BosOperatorUpdater
             bool Retval = true;
             error = "";
             killed = false;
-            var myProcess = Process.GetProcessesByName(name);
-            foreach (Process thisProcess in myProcess)
+            var processes = Process.GetProcessesByName(name);
+            foreach (Process thisProcess in processes)
             {
                 try
                 {

@@ -130,14 +130,14 @@ namespace BosOperatorUpdater
 
         private void Kill(string processName)
         {
-            string ex = "";
+            string error = "";
             bool wasRunning = false;
             
             _logger.Debug("Attempting to kill " + processName);
 
-            if (Globals.KillProcess(processName, ref ex, ref wasRunning) == false)
+            if (Globals.KillProcess(processName, ref error, ref wasRunning) == false)
             {
-                _logger.ErrorFormat("Error during closing: {0}", ex);
+                _logger.ErrorFormat("Error during closing: {0}", error);
                 return;
             }
 
@@ -150,8 +150,8 @@ namespace BosOperatorUpdater
         private void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             // Displays the transfer progress.
-            double bytesIn = double.Parse(e.BytesReceived.ToString());
-            double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+            double bytesIn = e.BytesReceived;
+            double totalBytes = e.TotalBytesToReceive;
             if (totalBytes < 0)
                 return; // Unknown size (no content length): no percentage
             double percentage = Math.Round(bytesIn / totalBytes * 100);
