@@ -187,24 +187,24 @@ namespace Demo
                         string tag_str = ZTag == 99 ? "Letzten" :
                                          ZTag == 1 ? "Ersten" :
                                          ZTag + ".";
-                        return string.Format($"Monatlich am {tag_str} von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr");
+                        return $"Monatlich am {tag_str} von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr";
                     }
                     else
                     {
                         string tag_str = ZTag == 99 ? "Letzten" :
                                          ZTag == 1 ? "Ersten" :
                                          ZTag + ".";
-                        return string.Format($"alle {_zIntervallwert} Monate am {tag_str} von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr");
+                        return $"alle {_zIntervallwert} Monate am {tag_str} von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr";
                     }
                 }
                 //Zweig jährlicher Intervall
                 else if (ZIntervall == "Jahr")
                 {
                     if (_zIntervallwert == 1)
-                        return string.Format($"Jährlich am {ZTag}. {GetMonthName(ZMonat)} von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr");
+                        return $"Jährlich am {ZTag}. {GetMonthName(ZMonat)} von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr";
                     else
-                        return string.Format($"alle {_zIntervallwert.ToString()} Jahre am {ZTag.ToString()}.{GetMonthName(ZMonat)}" +
-                            $" von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr");
+                        return $"alle {_zIntervallwert} Jahre am {ZTag}.{GetMonthName(ZMonat)}" +
+                            $" von {ZUhrzeitFromAsString} Uhr bis {ZUhrzeitToAsString} Uhr";
                 }
                 return "";
             }

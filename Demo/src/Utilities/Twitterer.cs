@@ -81,7 +81,6 @@ namespace Utilities
                     // Turns off external entity resolution while the reply XML is parsed.
                     responseDocument.XmlResolver = null;
                     responseDocument.Load(responseReader);
-                    XmlNode node = responseDocument.SelectSingleNode("status");
                 }
             }
             catch (Exception e)
